@@ -25,6 +25,7 @@ public class EverythingScript : MonoBehaviour
         switch (audio)
         {
             case "GunShot":
+                GetComponent<AudioSource>().PlayOneShot(gunShotAudio);
                 break;
         }
     }
@@ -100,6 +101,8 @@ public class EverythingScript : MonoBehaviour
 
     public void GoMainMenu()
     {
+        // Time may be stopped by the pause screen, and the loading screen waits on scaled time.
+        Time.timeScale = 1f;
         SceneManager.LoadScene("LoadingScreenToMenu");
     }
 

@@ -575,15 +575,15 @@ public class PlyrCtrl : MonoBehaviour
         // done4 makes it stop only once after expiry. Each flag clears the other's branch.
         if (hasInstaKill == true)
         {
-            // The try block swallows the case where there is no gun yet or no timer is running.
-            // Any statement after the one that fails in this block is also skipped.
+            // The try block swallows the case where there is no gun yet; the timer then starts once
+            // a gun is held. A timer still running is stopped first, so a new pickup restarts it.
             try
             {
                 currGunShoot.damage = 999999;
                 if (done3 == false)
                 {
                     Debug.Log("2");
-                    StopCoroutine(instaKillCoroutine);
+                    if (instaKillCoroutine != null) StopCoroutine(instaKillCoroutine);
                     instaKillCoroutine = StartCoroutine(instaKillTime());
                     done3 = true;
                     Debug.Log("2.5");
