@@ -188,7 +188,7 @@ public class JobTests
         Assert.Equal("29/120", Text("Ammo Text"));
         Assert.True(Find("Score").activeSelf);
         Assert.Equal("20", Text("Score"));
-        Assert.Equal("Blood", Find("HB Head").transform.GetChild(0).name);
+        Assert.Equal("Blood(Clone)", Find("HB Head").transform.GetChild(0).name);
         Run("wait 2.1");
         Assert.False(Find("Score").activeSelf);
 
@@ -306,21 +306,26 @@ public class JobTests
     }
 
     [Fact]
-    public void InstaKill_Lasts30Seconds_AndASecondPickupLastsAgain()
+    public void InstaKill_Lasts30Seconds_AndAPickupWhileItLastsRestartsIt()
     {
         Game(quiet: true);
         Alone();
         PickUpGun();
-        for (int pickup = 0; pickup < 2; pickup++)
-        {
-            Bonus(3);
-            Run("wait 0.2");
-            Assert.Equal(999999f, Gun.damage);
-            Run("wait 29.6");
-            Assert.Equal(999999f, Gun.damage);
-            Run("wait 0.4");
-            Assert.Equal(25f, Gun.damage);
-        }
+        Bonus(3);
+        Run("wait 0.2");
+        Assert.Equal(999999f, Gun.damage);
+        Run("wait 29.6");
+        Assert.Equal(999999f, Gun.damage);
+        Run("wait 0.4");
+        Assert.Equal(25f, Gun.damage);
+
+        Bonus(3);
+        Run("wait 20");
+        Bonus(3);
+        Run("wait 29.6");
+        Assert.Equal(999999f, Gun.damage);
+        Run("wait 0.6");
+        Assert.Equal(25f, Gun.damage);
     }
 
     [Fact]

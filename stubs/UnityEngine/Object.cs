@@ -51,6 +51,7 @@ namespace UnityEngine
                 if (copy is GameObject g) Engine.objects.Add(g);
             }
             Transform t = ((GameObject)copies[root]).transform;
+            t.name = root.name + "(Clone)";
             t.parentTransform = null;
             t.SetParent(parent, false);
             if (position.HasValue)

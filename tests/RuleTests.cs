@@ -1,0 +1,112 @@
+// The rules and branches the jobs rest on.
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static Play;
+
+public class RuleTests
+{
+    [Theory]
+    [InlineData("HB Head", 50f, 20f)]
+    [InlineData("HB Body", 25f, 10f)]
+    [InlineData("HB Left Arm", 18.75f, 5f)]
+    [InlineData("HB Right Arm", 18.75f, 5f)]
+    [InlineData("HB Left Leg", 18.75f, 5f)]
+    [InlineData("HB Right Leg", 18.75f, 5f)]
+    public void Shot_DamagesByItsHitboxMultiplier_AndAddsHitPointsOnlyWhileTheFarmerLives(string hitbox, float damage, float points)
+    {
+        Game(quiet: true);
+        PickUpGun();
+        FarmerType1 farmer = Farmers.Single();
+        BoxCollider[] boxes = farmer.GetComponentsInChildren<BoxCollider>();
+        foreach (BoxCollider box in boxes) box.enabled = box.name == hitbox;
+        Transform hit = boxes.Single(box => box.name == hitbox).transform;
+        hit.position = new Vector3(0f, 1.6f, farmer.transform.position.z);
+        Run("press Mouse0");
+        Assert.Equal(100f - damage, farmer.currentHealth);
+        Assert.Equal(points, Player.score);
+
+        Run("wait 0.1");
+        farmer.currentHealth = 1f;
+        hit.position = new Vector3(0f, 1.6f, farmer.transform.position.z);
+        Run("press Mouse0");
+        Assert.Equal(points + 100f, Player.score);
+    }
+
+    [Fact]
+    public void Reload_WithAShortReserve_TakesWhatIsLeft_AndNothingOnceItIsEmpty()
+    {
+        Game(quiet: true);
+        Alone();
+        PickUpGun();
+        Gun.roundsLeft = 10;
+        Gun.ammoLeft = 12;
+        Run("wait 0.1\npress R\nwait 1.1");
+        Assert.Equal((22, 0), (Gun.roundsLeft, Gun.ammoLeft));
+        Gun.roundsLeft = 5;
+        Run("wait 0.1\npress R\nwait 1.1");
+        Assert.Equal((5, 0), (Gun.roundsLeft, Gun.ammoLeft));
+    }
+
+    [Fact]
+    public void RoundOverride_SpawnsNobodyInThatRound()
+    {
+        Game(quiet: true);
+        Run("wait 5");
+        Assert.Equal(1, Rounds.currentRound);
+        Assert.Equal(0, Rounds.currFarmSpawns);
+        Assert.Single(Farmers);
+    }
+
+    [Fact]
+    public void Bonuses_MaxAmmoRefills_MedkitOverhealsAtFullElseHeals_InstaKillStarts()
+    {
+        Game(quiet: true);
+        Alone();
+        PickUpGun();
+        Gun.roundsLeft = 3;
+        Gun.ammoLeft = 0;
+        Bonus(1);
+        Run("wait 0.1");
+        Assert.Equal((30, 120), (Gun.roundsLeft, Gun.ammoLeft));
+        Bonus(2);
+        Run("wait 0.1");
+        Assert.Equal(120f, Player.currentHealth);
+        Player.currentHealth = 40f;
+        Bonus(2);
+        Run("wait 0.1");
+        Assert.Equal(100f, Player.currentHealth);
+        Assert.False(Player.hasInstaKill);
+        Bonus(3);
+        Run("wait 0.1");
+        Assert.True(Player.hasInstaKill);
+    }
+
+    [Fact]
+    public void GroundGun_StaysWhilePickingUpIsOff_OrAGunIsHeld()
+    {
+        Game(quiet: true);
+        Alone();
+        Player.canPickUpItem = false;
+        PickUpGun();
+        Assert.False(Player.hasGun);
+        Player.canPickUpItem = true;
+        Run("hold S 0.5\nhold W 0.5");
+        Assert.True(Player.hasGun);
+
+        Object.Instantiate(Find("Ground Gun"), PlayerAt - new Vector3(0f, 0f, 1.5f), Quaternion.identity, Find("Ground Guns").transform);
+        Run("wait 0.2");
+        Assert.Single(Find("Ground Guns").GetComponentsInChildren<PickableItem>());
+        Assert.Single(Find("Gun Position").GetComponentsInChildren<GunShooting>());
+    }
+
+    [Fact]
+    public void Pause_IsIgnoredAfterDeath()
+    {
+        Game(quiet: true);
+        Player.currentHealth = 0f;
+        Run("wait 0.1\npress Escape\nwait 0.5");
+        Assert.Equal(1f, Time.timeScale);
+        Assert.True(Find("Everything").GetComponent<EverythingScript>().gamePaused);
+    }
+}
