@@ -241,6 +241,7 @@ public static class Scenes
             "roundOverride", new[] { 0 }, "roundText", roundText, "farmerPrefab", farmer, "enemiesEmpty", enemies);
     }
 
+    /// <summary>A trigger, so rays find it and the player never stands on it.</summary>
     static void Hitbox(string tag, Transform bone, float x, float y, float width, float height) =>
-        Add<BoxCollider>(Obj(tag, bone, x, y, 0f, tag), "size", new Vector3(width, height, width));
+        Add<BoxCollider>(Obj(tag, bone, x, y, 0f, tag), "size", new Vector3(width, height, width), "isTrigger", true);
 }
