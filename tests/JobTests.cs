@@ -48,7 +48,7 @@ public class JobTests
         Run("wait 0.1");
         Vector3 duck = Find("Duck").transform.position;
         Transform turned = Find("Farmer 1").transform, still = Find("Farmer 3").transform;
-        Assert.True(Vector3.Dot(turned.forward, (duck - turned.position).normalized) > 0.999f);
+        Assert.True(turned.forward == (duck - turned.position).normalized);
         Assert.True(still.rotation == Quaternion.identity);
     }
 
@@ -78,7 +78,7 @@ public class JobTests
         Run("hold W 1");
         Assert.Equal(2f, PlayerAt.z - from, 1);
         Run("hold D 0.5");
-        Assert.True(Vector3.Dot(Find("Duck").transform.forward, Vector3.right) < -0.99f);
+        Assert.True(Find("Duck").transform.forward == -Vector3.right);
 
         Run("mouse 1 0 0.25");
         Run("mouse 0 1 0.25");

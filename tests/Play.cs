@@ -44,9 +44,6 @@ public static class Play
     public static GameObjects Rounds => Find("Game").GetComponent<GameObjects>();
     public static Vector3 PlayerAt => Find("Player Group").transform.position;
 
-    public static object Field(object target, string name) =>
-        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
-
     public static void SetField(object target, string name, object value) =>
         target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 
