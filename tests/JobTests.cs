@@ -60,7 +60,7 @@ public class JobTests
         string[] dots = new[] { "0.1", "0.5", "0.5", "0.5", "0.5" }.Select(wait => { Run("wait " + wait); return Text("Dots"); }).ToArray();
         Assert.Equal(new[] { "", ".", "..", "...", "" }, dots);
         int frames = 126;
-        for (; Scene == "LoadingScreenToGame"; frames++) Run("wait 0.0167");
+        for (; Scene == "LoadingScreenToGame" && frames < 300; frames++) Run("wait 0.0167");
         Assert.InRange(frames, 2 * 60, 4 * 60 + 2);
         Assert.Equal("Main Scene", Scene);
     }
@@ -219,7 +219,7 @@ public class JobTests
     {
         Game(quiet: true);
         FarmerType1 farmer = Farmers.Single();
-        while (Player.tookDmgCheck == 0) Run("wait 0.1");
+        for (int wait = 0; wait < 200 && Player.tookDmgCheck == 0; wait++) Run("wait 0.1");
         Assert.InRange((farmer.transform.position - PlayerAt).magnitude, 0f, 1.5f);
         Assert.Equal(90f, Player.currentHealth);
         Assert.NotEmpty(Find("{Duck Controller}").GetComponentsInChildren<ParticleSystem>());
