@@ -229,7 +229,7 @@ public static class Scenes
             "killPointsMult", 100, "headPointsMult", 20, "bodyPointsMult", 10, "limbPointsMult", 5,
             "currSpeed", 3, "aimingSpeed", 1.5f, "shootingWalkSpeed", 1.5f, "reloadingWalkSpeed", 1.5f, "defaulSpeed", 3,
             "jumpHeight", 1, "gravity", -9.81f, "duckObject", duck, "mouseSens", 2, "headAnchor", headAnchor,
-            "groundCheckDistance", 0.3f, "gunHandObject", hand, "gunHolderEmpty", gunHolder,
+            "groundCheckDistance", 0.3f, "gunHandObject", hand, "gunHolderEmpty", gunHolder, "rotateGun", true,
             "standingHoldingGunPriority", 4, "runningHoldingGunPriority", 3, "standingShootingGunPriority", 2, "aimingGunPriority", 1,
             "gunPosition", gunPosition, "playerCamera", camera, "playerFieldOfView", 60, "aimingFieldOfView", 40,
             "targetDirectionObject", targetDirection, "camAudioSource", cameraAudio, "feetAudioSrc", duckFeet,

@@ -170,10 +170,15 @@ public class JobTests
     {
         Game(quiet: true);
         PickUpGun();
+        Transform hand = Find("Hand").transform;
         Run("hold Mouse1 0.5");
         Assert.Equal(40f, Find("Camera").GetComponent<Camera>().fieldOfView);
+        // The pose is the aiming one, and the gun holder follows the hand.
+        Assert.True(hand.localRotation == Quaternion.Euler(302.83f, 70.07f, 217.28f));
+        Assert.True(Find("Gun Holder").transform.rotation == hand.rotation);
         Run("wait 0.1");
         Assert.Equal(60f, Find("Camera").GetComponent<Camera>().fieldOfView);
+        Assert.True(hand.localRotation == Quaternion.Euler(320.66f, 33.63f, 245.14f));
     }
 
     [Fact]
