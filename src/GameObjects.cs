@@ -84,17 +84,17 @@ public class GameObjects : MonoBehaviour
             ongoingRound = true;
 
             // A round listed in roundOverride spawns nothing; any other round spawns at most one
-            // farmer per pass, every two seconds.
-            for (int i = 0; i < roundOverride.Length; i++)
+            // farmer per pass, every two seconds, once the whole list has been checked.
+            for (int i = 0; i <= roundOverride.Length; i++)
             {
-                if (waitedForFarmer == true && currFarmSpawns < firstRoundSpawnAmount * spawnAmountMult && currentRound == roundOverride[i])
+                if (waitedForFarmer == true && currFarmSpawns < firstRoundSpawnAmount * spawnAmountMult && i < roundOverride.Length && currentRound == roundOverride[i])
                 {
                     Debug.Log("override");
 
                     break;
                 }
 
-                else if (waitedForFarmer == true && currFarmSpawns < firstRoundSpawnAmount * spawnAmountMult && roundOverride[i] != currentRound)
+                else if (waitedForFarmer == true && currFarmSpawns < firstRoundSpawnAmount * spawnAmountMult && i == roundOverride.Length)
                 {
                     StopAllCoroutines();
                     // The two-second coroutine sets waitedForFarmer back to true, which paces

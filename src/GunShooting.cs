@@ -158,13 +158,15 @@ public class GunShooting : MonoBehaviour
             audioSrc.PlayOneShot(gunShotSound);
             roundsLeft -= 1;
 
-            // RaycastAll does not sort hits by distance, so the first tagged hit in the array is
-            // the one that counts.
+            // RaycastAll does not sort hits by distance, so they are sorted here and the nearest
+            // tagged hit is the one that counts.
             RaycastHit[] raycastHit = Physics.RaycastAll(bulletSpawn, targetDirection.transform.forward, range);
+            System.Array.Sort(raycastHit, (a, b) => a.distance.CompareTo(b.distance));
 
             Debug.DrawRay(bulletSpawn, targetDirection.transform.forward, Color.red, 10f);
             
-            // Only one hitbox per shot is damaged because each match breaks out of the loop.
+            // Only one hitbox per shot is damaged because each match breaks out of the loop, and a
+            // solid collider before any hitbox, such as a wall, stops the shot.
             for (int i = 0; i < raycastHit.Length; i++)
             {
                 if (raycastHit[i].collider.gameObject.CompareTag("HB Head"))
@@ -277,6 +279,11 @@ public class GunShooting : MonoBehaviour
                 else
                 {
                     hitFarmerScript = null;
+
+                    if (!raycastHit[i].collider.isTrigger)
+                    {
+                        break;
+                    }
                 }
             }
         }

@@ -550,7 +550,7 @@ public class PlyrCtrl : MonoBehaviour
 
     void Aiming(bool startAim, bool stopAim)
     {
-        if (hasGun)
+        if (hasGun || stopAim)
         {
             // Aiming can only start while unpaused, but releasing the button always ends it, so a
             // release during pause is not lost.
@@ -666,7 +666,7 @@ public class PlyrCtrl : MonoBehaviour
 
     void Shooting(bool startFire, bool stopFire)    //COOL FUNCTION, JUST UNDERSTAND THAT THIS IS FOR AUTOMATIC LEFT CLICK HOLD SHOOTING GUNS
     {
-        if (hasGun)
+        if (hasGun || stopFire)
         {
             // This pose requests a lower priority number than running or standing, so it outranks
             // them whenever the shooting priority is set lower.

@@ -34,6 +34,36 @@ public class RuleTests
     }
 
     [Fact]
+    public void Shot_HitsTheNearestFarmer_AndAWallStopsIt()
+    {
+        Game(quiet: true);
+        PickUpGun();
+        FarmerType1 far = Farmers.Single();
+        FarmerType1 near = Object.Instantiate(Find("Farmer"), PlayerAt + new Vector3(0f, 0f, 4f), Quaternion.identity,
+            Find("Spawn Point 8").transform).GetComponent<FarmerType1>();
+        Run("wait 0.1\npress Mouse0");
+        Assert.Equal(100f, far.currentHealth);
+        Assert.Equal(50f, near.currentHealth);
+
+        BoxCollider wall = Object.Instantiate(Find("Ground"), PlayerAt + new Vector3(0f, 1f, 1.5f), Quaternion.identity, null)
+            .GetComponent<BoxCollider>();
+        wall.size = new Vector3(4f, 4f, 0.2f);
+        Run("wait 0.1\npress Mouse0");
+        Assert.Equal(50f, near.currentHealth);
+    }
+
+    [Fact]
+    public void LettingGoOfFireAndAim_AfterTheGunIsDropped_EndsBoth()
+    {
+        Game(quiet: true);
+        Alone();
+        PickUpGun();
+        Run("hold Mouse0+Mouse1 0.2\nhold Mouse0+Mouse1+G 0.1\nwait 0.1");
+        Assert.Equal(60f, Find("Camera").GetComponent<Camera>().fieldOfView);
+        Assert.False(Find("Duck Model").GetComponent<Animator>().GetBool("Shooting"));
+    }
+
+    [Fact]
     public void Reload_WithAShortReserve_TakesWhatIsLeft_AndNothingOnceItIsEmpty()
     {
         Game(quiet: true);
@@ -48,14 +78,18 @@ public class RuleTests
         Assert.Equal((5, 0), (Gun.roundsLeft, Gun.ammoLeft));
     }
 
-    [Fact]
-    public void RoundOverride_SpawnsNobodyInThatRound()
+    [Theory]
+    [InlineData(new[] { 5, 1 }, 0)]
+    [InlineData(new int[0], 3)]
+    public void RoundOverride_SpawnsNobodyInAListedRound_AndAnEmptyListSpawnsAsUsual(int[] overrides, int spawns)
     {
-        Game(quiet: true);
+        Menu();
+        Engine.LoadScene("Main Scene");
+        Rounds.roundOverride = overrides;
         Run("wait 5");
         Assert.Equal(1, Rounds.currentRound);
-        Assert.Equal(0, Rounds.currFarmSpawns);
-        Assert.Single(Farmers);
+        Assert.Equal(spawns, Rounds.currFarmSpawns);
+        Assert.Equal(spawns + 1, Farmers.Length);
     }
 
     [Fact]
