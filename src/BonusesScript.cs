@@ -184,9 +184,9 @@ public class BonusesScript : MonoBehaviour
             }
             if (medkit == true)
             {
-                // At full health the medkit overheals by 20; otherwise it restores health to the
-                // maximum.
-                if(plyrCtrl.currentHealth == plyrCtrl.maxHealth)
+                // At full health or above, the medkit overheals to 20 over the maximum; otherwise it
+                // restores health to the maximum.
+                if(plyrCtrl.currentHealth >= plyrCtrl.maxHealth)
                 {
                     plyrCtrl.currentHealth = plyrCtrl.maxHealth + 20f;
                 }
@@ -203,7 +203,9 @@ public class BonusesScript : MonoBehaviour
                 plyrCtrl.done3 = false;
                 plyrCtrl.hasInstaKill = true;
             }
-            // Runs for every Player trigger contact, even when the bonus type grants nothing.
+            // Runs for every Player trigger contact, even when the bonus type grants nothing. The
+            // trigger is turned off so the pickup applies once while its particles play.
+            GetComponent<Collider>().enabled = false;
             StartCoroutine(DestroySelf());
         }
     }

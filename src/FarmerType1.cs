@@ -116,9 +116,9 @@ public class FarmerType1 : MonoBehaviour
 
     private void BonusSpawn()
     {
-        // Random.Range with ints excludes the max, so with 10 the roll is 1..9 and the drop chance
-        // is one in nine.
-        bonusChance = Random.Range(1,bonusDropChanceOneInNum);
+        // Random.Range with ints excludes the max, so the max is one past the number; with 10 the
+        // roll is 1..10 and the drop chance is one in ten.
+        bonusChance = Random.Range(1,bonusDropChanceOneInNum + 1);
 
         if (bonusChance == 1)
         {
@@ -209,6 +209,7 @@ public class FarmerType1 : MonoBehaviour
         if (playerCtrlScript.currentHealth <= 0 && isDead == false)
         {
             animator.SetBool("Win", true);
+            agent.isStopped = true;
             return;
         }
 

@@ -111,6 +111,7 @@ public class GunShooting : MonoBehaviour
         {
             yield return new WaitForSeconds(1);
             Destroy(instance.gameObject);
+            yield break;
         }
     }
 
@@ -118,7 +119,6 @@ public class GunShooting : MonoBehaviour
     {
         var instance = Instantiate(bloodEffect,hitLimb.transform);
         bloodSelfD = StartCoroutine(BloodSelfDestroy(instance));
-        StopCoroutine(bloodSelfD);
     }
 
     private IEnumerator ShowScoreTime()

@@ -575,11 +575,11 @@ public class PlyrCtrl : MonoBehaviour
         // done4 makes it stop only once after expiry. Each flag clears the other's branch.
         if (hasInstaKill == true)
         {
-            // The try block swallows the case where there is no gun yet; the timer then starts once
-            // a gun is held. A timer still running is stopped first, so a new pickup restarts it.
+            // The timer starts before the damage is set, so it runs even when the try block swallows
+            // the case where there is no gun yet. A timer still running is stopped first, so a new
+            // pickup restarts it.
             try
             {
-                currGunShoot.damage = 999999;
                 if (done3 == false)
                 {
                     Debug.Log("2");
@@ -588,6 +588,7 @@ public class PlyrCtrl : MonoBehaviour
                     done3 = true;
                     Debug.Log("2.5");
                 }
+                currGunShoot.damage = 999999;
             }
             catch
             {
@@ -696,7 +697,6 @@ public class PlyrCtrl : MonoBehaviour
                 // current wait finishes.
                 enumeratorBool = false;
                 StopCoroutine(automaticShooting());
-                currSpeed = defaulSpeed;
                 isShooting = false;
                 // While aiming or reloading, the weapon stance and its speed are kept; the aim and
                 // reload paths own those states.
@@ -906,6 +906,7 @@ public class PlyrCtrl : MonoBehaviour
         {
             yield return new WaitForSeconds(1f);
             Destroy(instance.gameObject);
+            yield break;
         }
     }
 

@@ -246,7 +246,7 @@ public class JobTests
         Game(quiet: true);
         Run("wait 0.1");
         FarmerType1 farmer = Farmers.Single();
-        SetField(farmer, "bonusDropChanceOneInNum", 2);
+        SetField(farmer, "bonusDropChanceOneInNum", 1);
         farmer.currentHealth = 0f;
         Run("wait 0.1");
         Assert.Equal(100f, Player.score);
