@@ -210,9 +210,8 @@ public class GameObjects : MonoBehaviour
 
         // The farmer is parented to the spawn point, which sets the parent chain FarmerType1
         // relies on.
-        var spawnedFarmer = Instantiate(farmerPrefab, currSpawnPoint);
+        Instantiate(farmerPrefab, currSpawnPoint);
         spawnedFarmers += 1;
-        var spawnFarmerScript = spawnedFarmer.GetComponent<FarmerType1>();
     }
 
     private void Start()

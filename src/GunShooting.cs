@@ -40,7 +40,6 @@ public class GunShooting : MonoBehaviour
     public bool gettingDestroyed = false;
     private Vector3 bulletSpawn;
     private bool enumSS = true;
-    private float y;
     private Coroutine showScoreVar;
     private Coroutine bloodSelfD;
 
@@ -76,9 +75,7 @@ public class GunShooting : MonoBehaviour
 
         // Fire rate in seconds is 10 divided by fireRateNum; e.g. fireRateNum 600 gives about
         // 0.0167 seconds.
-        y = fireRateNum2Secs / fireRateNum;
-
-        fireRateSecs = y/100;
+        fireRateSecs = fireRateNum2Secs / fireRateNum / 100;
     }
 
     private void ReloadGun()

@@ -230,7 +230,7 @@ public class PlyrCtrl : MonoBehaviour
     {
         // The handler is found by fixed child indexes under the parent. Reordering that hierarchy
         // breaks the reload and footstep events.
-        AnimationEventHandler aniEventHandler = ((Transform)this.transform.parent.GetChild(1).GetChild(0).transform).GetComponent<AnimationEventHandler>();
+        AnimationEventHandler aniEventHandler = this.transform.parent.GetChild(1).GetChild(0).GetComponent<AnimationEventHandler>();
         aniEventHandler.onFinishReload += ReloadFinish;   //THESE LET THE ANIM IMPORT ACTUAL CODE, LOOK TO A VIDEO FOR ADVANCED UNITY--NO I WONT PROVIDE A LINK-- IF WANT MORE DETAIL
         aniEventHandler.onDuckStep += DuckFootsteps;      //BASICALLY THESE LET ANIM CODE BE ACTUAL PROGRAMMING NOT VARIABLE CHANGES, PRETTY COOL IF YOU ASK ME
     }
@@ -684,7 +684,6 @@ public class PlyrCtrl : MonoBehaviour
                 StartCoroutine(automaticShooting());
                 isShooting = true;
                 isUsingWeapon = true;
-                isUsingWeapon = true;
                 if (isAiming == false && isReloading == false)
                 {
                     currSpeed = shootingWalkSpeed;
@@ -914,7 +913,7 @@ public class PlyrCtrl : MonoBehaviour
     {
         // Spawned 0.8 units below the player origin and parented to this transform, so it follows
         // the player.
-        GameObject instance = (GameObject)Instantiate(bloodEffect, new Vector3(playerPosition.x, playerPosition.y - 0.8f, playerPosition.z), Quaternion.identity, this.transform);
+        GameObject instance = Instantiate(bloodEffect, new Vector3(playerPosition.x, playerPosition.y - 0.8f, playerPosition.z), Quaternion.identity, this.transform);
         StartCoroutine(BloodSelfDestroy(instance));
         StopCoroutine(BloodSelfDestroy(instance));
     }
