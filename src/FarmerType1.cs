@@ -123,10 +123,10 @@ public class FarmerType1 : MonoBehaviour
         if (bonusChance == 1)
         {
             GameObject instantiatedBonus = Instantiate(Bonus, new Vector3(transform.position.x,transform.position.y + 0.55f, transform.position.z), Quaternion.identity, BonusParent);
-            BonusesScript instantiatedBonus1 = instantiatedBonus.GetComponent<BonusesScript>();
+            BonusesScript instantiatedBonusScript = instantiatedBonus.GetComponent<BonusesScript>();
             // Upper bound is bonusesAmount + 1 so every type from 1 to bonusesAmount can be
             // picked.
-            instantiatedBonus1.bonusType = Random.Range(1,instantiatedBonus1.bonusesAmount + 1);
+            instantiatedBonusScript.bonusType = Random.Range(1,instantiatedBonusScript.bonusesAmount + 1);
         }
     }
 

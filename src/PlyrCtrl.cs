@@ -220,7 +220,7 @@ public class PlyrCtrl : MonoBehaviour
     private AudioClip DuckSongLoop;
     private bool duckSongStart = true;
     private bool duckSongEnd;
-    private bool done4;
+    private bool instaKillTimerStopped;
 
 
 
@@ -572,7 +572,8 @@ public class PlyrCtrl : MonoBehaviour
     void Weapons()
     {
         // Powerup handling. done3 makes the 30-second timer restart only once per activation.
-        // done4 makes it stop only once after expiry. Each flag clears the other's branch.
+        // instaKillTimerStopped makes it stop only once after expiry. Each flag clears the other's
+        // branch.
         if (hasInstaKill == true)
         {
             // The timer starts before the damage is set, so it runs even when the try block swallows
@@ -594,17 +595,17 @@ public class PlyrCtrl : MonoBehaviour
             {
             }
 
-            done4 = false;
+            instaKillTimerStopped = false;
         } else if (hasInstaKill == false) 
         {
             done3 = false;
             try
             {
                 currGunShoot.damage = currGunShoot.defaultDamage;
-                if (done4 == false)
+                if (instaKillTimerStopped == false)
                 {
                     StopCoroutine(instaKillCoroutine);
-                    done4 = true;
+                    instaKillTimerStopped = true;
                     Debug.Log("7.5");
                 }
             }
