@@ -28,8 +28,7 @@ public class GameObjects : MonoBehaviour
     public int[] roundOverride;
     private bool ongoingRound = false, finishedRound = false;
     /// <summary>
-    /// Starts at 1 while farmers decrement it on death; the shown code does not reset it between
-    /// rounds.
+    /// Starts at 1 while farmers decrement it on death; it is not reset between rounds.
     /// </summary>
     public int spawnedFarmers = 1;
     public int currFarmSpawns = 0;

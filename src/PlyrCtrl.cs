@@ -475,8 +475,8 @@ public class PlyrCtrl : MonoBehaviour
                 verticalSpeed = 0;
                 // The square root needs -2 * gravity * jumpHeight to be positive, so gravity must
                 // be negative. With gravity -5 and jumpHeight 2 the take-off speed is sqrt(20),
-                // about 4.47. A positive gravity gives NaN here and also makes line 441 accelerate
-                // upward.
+                // about 4.47. A positive gravity gives NaN here and also makes the fall below
+                // accelerate upward.
                 verticalSpeed = Mathf.Sqrt(-2f * gravity * jumpHeight);
                 
             }
