@@ -41,7 +41,6 @@ public class GunShooting : MonoBehaviour
     private Vector3 bulletSpawn;
     private bool enumSS = true;
     private Coroutine showScoreVar;
-    private Coroutine bloodSelfD;
 
     private void StartCommands()
     {
@@ -115,7 +114,7 @@ public class GunShooting : MonoBehaviour
     private void BloodEffectSpawn(RaycastHit hitLimb)
     {
         var instance = Instantiate(bloodEffect,hitLimb.transform);
-        bloodSelfD = StartCoroutine(BloodSelfDestroy(instance));
+        StartCoroutine(BloodSelfDestroy(instance));
     }
 
     private IEnumerator ShowScoreTime()
